@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Test panel for cloud save: buttons for saving and loading friend data through
+/// AWSCognitoSyncManager.
+/// </summary>
+public class AWSCognitoLogic : MonoBehaviour
+{
+    public Button SaveFriendDataButton;
+    public Button LoadFriendDataButton;
+
+    public AWSCognitoSyncManager.CognitoUserSavedDataContainer DataContainer = new AWSCognitoSyncManager.CognitoUserSavedDataContainer();
+
+    void Start()
+    {
+        SaveFriendDataButton.onClick.AddListener(CallSaveFriendsData);
+        LoadFriendDataButton.onClick.AddListener(CallLoadFriendsData);
+    }
+
+    private void CallSaveFriendsData()
+    {
+    }
+
+    private void CallLoadFriendsData()
+    {
+        AWSCognitoSyncManager aws = FindObjectOfType<AWSCognitoSyncManager>();
+
+        if (aws != null)
+        {
+            // Local data is deleted first so the load below cannot return the locally cached copy.
+            aws.DeleteLocalData();
+
+            var data =  aws.LoadData("SavedFriendsData");
+
+            // Logs the loaded value as is.
+            Debug.Log("loaded data: "+ data);
+        }
+    }
+}

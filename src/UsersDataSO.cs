@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset type with no fields.
+/// </summary>
+public class UsersDataSO : ScriptableObject
+{
+}
