@@ -20,6 +20,13 @@ public class AWSCognitoLogic : MonoBehaviour
 
     private void CallSaveFriendsData()
     {
+        AWSCognitoSyncManager aws = FindObjectOfType<AWSCognitoSyncManager>();
+
+        if (aws != null)
+        {
+            aws.SaveData("SavedFriendsData", JsonUtility.ToJson(DataContainer));
+            aws.InvokeSync();
+        }
     }
 
     private void CallLoadFriendsData()

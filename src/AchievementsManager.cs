@@ -184,6 +184,13 @@ public class AchievementsManager : MonoBehaviour
         _achBinaryContainer =
             JsonUtility.FromJson<AchievementsBinaryContainer>(TextCasinoItems.text);
         LoadAchievements();
+        // One egg-counting source per achievement; its changes are copied in before other listeners read them.
+        foreach (AchievementStorageData achievement in AchContainer.Achievements)
+        {
+            EggsAchievement source = gameObject.AddComponent<EggsAchievement>();
+            source.Init(achievement);
+            source.ReceivedData += (sender, e) => SetAchievements(new List<IAchievement> { e.Achievement });
+        }
     }
 
 

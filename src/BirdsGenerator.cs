@@ -186,8 +186,7 @@ public class BirdsGenerator : MonoBehaviour
             for (int i = 0; i < 5; i++)
             {
                 Bird bird;
-                // Int Range excludes the max, so the last spawn point is never chosen here.
-                Transform spawnpoint = SpawnPoints[UnityEngine.Random.Range(0, SpawnPoints.Count - 1)];
+                Transform spawnpoint = SpawnPoints[UnityEngine.Random.Range(0, SpawnPoints.Count)];
                 bird = (Bird)Instantiate(OriginalBird, spawnpoint.position, Quaternion.identity);
                 bird.gameObject.name = OriginalBird.name;
 
@@ -219,9 +218,7 @@ public class BirdsGenerator : MonoBehaviour
         if (freeBranches.Count < 1)
             return null;
 
-        // With the exclusive int max, the last free branch is never picked unless it is the only
-        // one.
-        int rand = UnityEngine.Random.Range(0, freeBranches.Count - 1);
+        int rand = UnityEngine.Random.Range(0, freeBranches.Count);
 
         return freeBranches[rand];
     }
@@ -243,7 +240,7 @@ public class BirdsGenerator : MonoBehaviour
         if (freeBirds.Count < 1)
             return null;
 
-        int rand = UnityEngine.Random.Range(0, freeBirds.Count - 1);
+        int rand = UnityEngine.Random.Range(0, freeBirds.Count);
 
         return freeBirds[rand];
     }
@@ -256,7 +253,7 @@ public class BirdsGenerator : MonoBehaviour
         if (SpawnPoints.Count < 1)
             return null;
 
-        int rand = UnityEngine.Random.Range(0, SpawnPoints.Count - 1);
+        int rand = UnityEngine.Random.Range(0, SpawnPoints.Count);
 
         return SpawnPoints[rand];
     }

@@ -14,7 +14,7 @@ public class EggX3 : EggClass {
     }
 
     /// <summary>
-    /// The last tap only locks and stops the timer; no reward is given here.
+    /// The last tap pays out PickUpEggs, stops the timer and locks the egg.
     /// </summary>
     private void ActivateRandomBonus() {
         if (this.chainCount > 0) {
@@ -25,6 +25,7 @@ public class EggX3 : EggClass {
             this.ActivateChain(false);
             Debug.LogWarning("deactivate", this);
               StopAutomaticDisable();
+            this.AddEggAmmount();
             this.animator.SetInteger("EggState", 1);
             this.BlockUse(true);
         }

@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Double score bonus: sends true on Use and false on StopWork through a static event.
+/// Double score bonus: sends true on Use and false at its end or on StopWork through a static event.
 /// </summary>
 public class GameDoubleScore : MonoBehaviour, IGameBonus
 {
@@ -61,6 +61,7 @@ public class GameDoubleScore : MonoBehaviour, IGameBonus
         {
             rend.SetActive(false);
         }
+        onSendBoosterMessage(false);
         _isUsed = false;
     }
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-using GamePurchasing.Scripts.Optimize;
-using Objects;
 
 public class GameGUIManager : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Runtime.Serialization.Formatters.Binary;
-using Pixeye.Unity;
 public class GameManager : MonoBehaviour
 {
     public enum GMMessage
@@ -101,11 +100,17 @@ public class GameManager : MonoBehaviour
         EggClass.onSendEventMessage += EggClass_onSendEventMessage;
         GameBoostersManager.OnBoosterStateUpdate += GameBoostersManager_OnBoosterStateUpdate;
         GameDoubleScore.onSendBoosterMessage += GameDoubleScore_onSendBoosterMessage;
+        GameDoubleEggs.onSendBoosterMessage += GameDoubleEggs_onSendBoosterMessage;
     }
 
     private void GameDoubleScore_onSendBoosterMessage(bool isActive)
     {
         activateDoubleScoresBooster = isActive;
+    }
+
+    private void GameDoubleEggs_onSendBoosterMessage(GameBonusType bType, bool isActive)
+    {
+        activateDoubleEggsBonus = isActive;
     }
 
     private void GameBoostersManager_OnBoosterStateUpdate(string boosterId)
@@ -322,6 +327,7 @@ public class GameManager : MonoBehaviour
         EggClass.onSendEventMessage -= EggClass_onSendEventMessage;
         GameBoostersManager.OnBoosterStateUpdate -= GameBoostersManager_OnBoosterStateUpdate;
         GameDoubleScore.onSendBoosterMessage -= GameDoubleScore_onSendBoosterMessage;
+        GameDoubleEggs.onSendBoosterMessage -= GameDoubleEggs_onSendBoosterMessage;
         
         PlayerPrefs.SetString("PrevLevel", string.Empty);
         Time.timeScale = 1;

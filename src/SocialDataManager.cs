@@ -152,6 +152,8 @@ public class SocialDataManager : Singleton<SocialDataManager> {
             Debug.Log("Main user data == null");
             yield break;
         }
+        _awsCognitoSyncManager.SaveData(MainUserData.UserData.user.id, JsonUtility.ToJson(new AWSCognitoSyncManager.CognitoUserSavedDataContainer(MainUserData)));
+        _awsCognitoSyncManager.InvokeSync();
     }    
     
     /// <summary>

@@ -98,6 +98,7 @@ public class TutorialManager : MonoBehaviour
          {
              SceneManager.LoadScene(SceneManager.GetActiveScene().name);
          });
+        SkipTutButton.onClick.AddListener(SkipTutorial);
     }
     void SkipTutorial()
     {

@@ -81,11 +81,13 @@ public class UIAchievementsWindow : MonoBehaviour
         var achievements = InterfaceHelper.FindObjects<IAchievement>(false);
         foreach (IAchievement achievement in achievements)
         {
-            achievement.ReceivedData += (object sender, ReceivedDataEventArgs args) =>
-            {
-                GenerateMyAwards();
-            };
+            achievement.ReceivedData += AchievementOnReceivedData;
         }
+    }
+
+    private void AchievementOnReceivedData(object sender, ReceivedDataEventArgs args)
+    {
+        GenerateMyAwards();
     }
 
     private void SocialDataManagerOnFriendsDataLoaded(List<SocialDataManager.UserGameData> targetFriendsUsersData)
@@ -93,16 +95,17 @@ public class UIAchievementsWindow : MonoBehaviour
         // Generating is delayed by a second inside WaitAndGenerate rather than done at once when
         // the friends data arrives.
         StartCoroutine(WaitAndGenerate(targetFriendsUsersData));
-        Debug.Log("Need implement loading Medals");
     }
 
     IEnumerator WaitAndGenerate(List<SocialDataManager.UserGameData> targetFriendsUsersData)
     {
         yield return new WaitForSeconds(1f);
         SocialDataManager.UserGameData mainUser = Singleton<SocialDataManager>.Instance.MainUserData;
-        // Rows are built from the Facebook friends data, not from the list passed in, which is
-        // only used for its type here.
+        // Top rows are built from the Facebook friends data; medal and collect rows from the list
+        // passed in.
         GenerateTopFriendsContent(mainUser, targetFriendsUsersData, out _topFriendsList);
+        GenerateMyFriendsMedalsContent(mainUser, targetFriendsUsersData, out _myFriendsMedalsList);
+        GenerateCollectContent(mainUser, targetFriendsUsersData, out _collectsList);
         // Refreshes whichever friends view is showing so its visibility and button sprites match
         // the new content; the checks are tried in order and the first match wins.
         if (TopFriendsContent.activeInHierarchy)
@@ -125,7 +128,7 @@ public class UIAchievementsWindow : MonoBehaviour
     /// </summary>
     private void FacebookManagerOnSendMessage(FacebookManager.FBMessage message, object data = null)
     {
-        if (message == FacebookManager.FBMessage.LoginSuccess)
+        if (message == FacebookManager.FBMessage.LogIn)
         {
             FacebookManager.Instance.QueryScores();
         }
@@ -251,9 +254,7 @@ public class UIAchievementsWindow : MonoBehaviour
             {
                 item.Init(ugData, colorIndex);
             }
-            // Rows are added to the field instead of the out list, so collectsList comes back
-            // empty and the field grows on every rebuild.
-            _collectsList.Add(item);
+            collectsList.Add(item);
         }
     }
 
@@ -263,6 +264,10 @@ public class UIAchievementsWindow : MonoBehaviour
         MenuManager.onChangeWindowState -= MenuManagerOnChangeWindowState;
         FacebookManager.onSendMessage -= FacebookManagerOnSendMessage;
         SocialDataManager.FriendsDataLoaded -= SocialDataManagerOnFriendsDataLoaded;
+        foreach (IAchievement achievement in InterfaceHelper.FindObjects<IAchievement>(false))
+        {
+            achievement.ReceivedData -= AchievementOnReceivedData;
+        }
     }
 
     private void MenuManagerOnChangeWindowState(MenuManager.UIWindowType window, bool active)
@@ -287,6 +292,7 @@ public class UIAchievementsWindow : MonoBehaviour
         ButtonTopFriends.onClick.AddListener(ShowTopFriendsContent);
 
         ButtonMyAwards.onClick.AddListener(ShowMyAwards);
+        ButtonMyFriends.onClick.AddListener(ShowMyFriends);
 
         TFHighScoresButton.onClick.AddListener(ShowHighScores);
         TFCollectButton.onClick.AddListener(ShowFriendsCollect);

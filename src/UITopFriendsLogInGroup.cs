@@ -50,7 +50,7 @@ public class UITopFriendsLogInGroup : MonoBehaviour {
     private void FacebookManagerOnSendMessage(FacebookManager.FBMessage message, object value)
     {
         // Friends data arriving is taken as the sign that login succeeded.
-        if (message == FacebookManager.FBMessage.FriendsData)
+        if (message == FacebookManager.FBMessage.GetScoresJsonData)
         {
             // Checking the key before granting, then setting it, limits the bonus to one grant per
             // device's PlayerPrefs.

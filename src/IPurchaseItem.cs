@@ -1,0 +1,9 @@
+/// <summary>
+/// A UI row that buys a store item.
+/// </summary>
+public interface IPurchaseItem
+{
+    void PurchaseItem(PurchaseValuteType valute);
+
+    void RestoreItem();
+}

@@ -1,0 +1,45 @@
+// Runs the game from the README's start command (the example program) with typed input, in its own save,
+// Facebook and cloud folders, and hands back what it printed.
+using System;
+using System.Diagnostics;
+using System.IO;
+
+public sealed class GameSession : IDisposable
+{
+    public readonly string Dir = Path.Combine(Path.GetTempPath(), "birds-test-" + Guid.NewGuid().ToString("N"));
+    public string SaveDir => Path.Combine(Dir, "save");
+    public string CloudDir => Path.Combine(Dir, "cloud");
+    public string FacebookFile => Path.Combine(Dir, "facebook.json");
+
+    public GameSession()
+    {
+        Directory.CreateDirectory(SaveDir);
+        Directory.CreateDirectory(CloudDir);
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "facebook.json"), FacebookFile);
+    }
+
+    /// <summary>Starts the game, types the commands (one a line) and returns all it printed.</summary>
+    public string Run(string commands, string saveDir = null)
+    {
+        var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            WorkingDirectory = Dir,
+        };
+        psi.Environment["GAME_SAVE_DIR"] = saveDir ?? SaveDir;
+        psi.Environment["COGNITO_CLOUD_DIR"] = CloudDir;
+        psi.Environment["FB_STANDIN_FILE"] = FacebookFile;
+        using var p = Process.Start(psi);
+        var err = p.StandardError.ReadToEndAsync();
+        var outp = p.StandardOutput.ReadToEndAsync();
+        p.StandardInput.Write(commands.Replace("\r", ""));
+        p.StandardInput.Close();
+        if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException(outp.Result); }
+        return outp.Result + err.Result;
+    }
+
+    public void Dispose()
+    {
+        try { Directory.Delete(Dir, true); } catch (IOException) { }
+    }
+}
