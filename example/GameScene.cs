@@ -20,7 +20,7 @@ static partial class Scenes
         // perches (inactive = free) are where the birds sit.
         var bc = Art("BrancheControll", null, 0, 2.2f).AddComponent<BrancheControll>();
         bc.Automat = true;
-        bc.AngleVelocity = 0.05f;
+        bc.AngleVelocity = 0.03f;
         for (int i = 0; i < 6; i++)
         {
             string side = i % 2 == 0 ? "Left" : "Right";
@@ -64,7 +64,9 @@ static partial class Scenes
         });
 
         // The round's screen: labels, pause, the cat buttons, booster icons, and the windows.
+        Add<NS_Systems.IAP.UnityIAPSystem>(Obj("UnityIAPSystem"));
         var canvas = Ui("Canvas", null, Screen.width / 2f, Screen.height / 2f);
+        AchievementPopup(canvas);
         canvas.sizeDelta = new Vector2(Screen.width, Screen.height);
         var gui = canvas.gameObject.AddComponent<GameGUIManager>();
         gui.CanvasTransform = canvas;
@@ -222,6 +224,7 @@ static partial class Scenes
             go.tag = "Egg";
             go.AddComponent<Animator>();
             go.AddComponent<Collider2D>();
+            go.AddComponent<EggTappedClip>();
             var egg = go.AddComponent<T>();
             egg.EggCurrentType = type;
             egg.PickUpEggs = pickUp;
@@ -253,5 +256,17 @@ static partial class Scenes
             }
         Pooled("StealCat", 3).AddComponent<StealCat>();
         Art("StealCatsGenerator", null, 0, -6).AddComponent<StealCatsGenerator>();
+    }
+}
+
+/// <summary>The egg's tapped clip (EggState 1): its closing animation event calls DeactivateEgg.</summary>
+class EggTappedClip : MonoBehaviour
+{
+    float _time;
+
+    void Update()
+    {
+        _time = GetComponent<Animator>().GetInteger("EggState") == 1 ? _time + Time.deltaTime : 0;
+        if (_time > 0.5f) SendMessage("DeactivateEgg");
     }
 }

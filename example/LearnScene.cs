@@ -25,6 +25,7 @@ static partial class Scenes
 
         var egg = Art("tutorialEgg").AddComponent<TutorialEgg>();
         egg.gameObject.AddComponent<Animator>();
+        egg.gameObject.AddComponent<EggTappedClip>();
         egg.gameObject.SetActive(false);
 
         var cat = Art("tutorialCat").AddComponent<TutorialCat>();

@@ -281,12 +281,7 @@ static partial class Scenes
         Set(w, "InviteFriends", invite);
         top.gameObject.SetActive(false);
 
-        // The popup shown when an achievement opens: it slides down from above the screen.
-        var popup = Add<UIAchievementContainer>(Ui("AchievementContainer", canvas, 0, Screen.height).gameObject);
-        Set(popup, "MainImage", Img("MainImage", popup.transform));
-        Set(popup, "BackImage", Img("BackImage", popup.transform));
-        Set(popup, "BackSprites", Sprs("PopupBack1", "PopupBack2"));
-        Set(popup, "NameLable", Label("NameLable", popup.transform));
+        AchievementPopup(canvas);
     }
 
     static void MenuTestPanels(Transform canvas)
@@ -307,7 +302,7 @@ static partial class Scenes
 
         var ntp = Add<AccessNTPServer>(Ui("AccessNTPServer", panel.transform).gameObject);
         Set(ntp, "LabelTime", Label("LabelTime", ntp.transform));
-        Set(ntp, "NtpServers", new List<string> { Environment.GetEnvironmentVariable("NTP_SERVER") is string h && h.Length > 0 ? h : "localhost" });
+        Set(ntp, "NtpServers", new List<string> { Environment.GetEnvironmentVariable("NTP_SERVER") is string h && h.Length > 0 ? h : "127.0.0.1" });
 
         var loader = Add<DataLoader>(Ui("DataLoader", panel.transform).gameObject);
         Btn("LoadDataButton", loader.transform).onClick.AddListener(() => loader.LoadAssetFromResourses("AchievementsItems"));

@@ -7,7 +7,7 @@ static partial class Scenes
     public static void Splash()
     {
         Add<PreloadSceneManager>(Obj("PreloadSceneManager")).waitTimeBeforeLoad = 2;
-        Set(Add<AccountManager>(Obj("AccountManager")), "_usersDataStorage", ScriptableObject.CreateInstance<UsersDataSO>());
+        Add<AccountManager>(Obj("AccountManager"));
         Add<AchievementsManager>(Obj("AchievementsManager"));
         var sfx = Add<SFXManager>(Obj("SFXManager"));
         sfx.MusicAudioSource = Add<AudioSource>(Obj("MusicAudioSource", sfx.transform));

@@ -35,8 +35,9 @@ public class AWSCognitoLogic : MonoBehaviour
 
         if (aws != null)
         {
-            // Local data is deleted first so the load below cannot return the locally cached copy.
+            // Local data is deleted and synced again first, so the load below returns the cloud copy.
             aws.DeleteLocalData();
+            aws.InvokeSync();
 
             var data =  aws.LoadData("SavedFriendsData");
 

@@ -22,6 +22,7 @@ public class UIMainMenuButton : MonoBehaviour
 	private void Awake()
 	{
 		MenuManager.onChangeWindowState += MenuManagerOnChangeWindowState;
+		AccountManager.onHaveNotification += AccountManagerOnHaveNotification;
 
 		ActionsNotifications = new Dictionary<MenuManager.UIWindowType, Action<MenuManager.UIWindowType, bool>> ()
 		{
@@ -79,6 +80,7 @@ public class UIMainMenuButton : MonoBehaviour
 	private void OnDestroy()
 	{
 		MenuManager.onChangeWindowState -= MenuManagerOnChangeWindowState;
+		AccountManager.onHaveNotification -= AccountManagerOnHaveNotification;
 	}
 	#endregion
 }

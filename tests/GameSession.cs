@@ -1,6 +1,7 @@
 // Runs the game from the README's start command (the example program) with typed input, in its own save,
 // Facebook and cloud folders, and hands back what it printed.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -10,6 +11,9 @@ public sealed class GameSession : IDisposable
     public string SaveDir => Path.Combine(Dir, "save");
     public string CloudDir => Path.Combine(Dir, "cloud");
     public string FacebookFile => Path.Combine(Dir, "facebook.json");
+
+    /// <summary>More settings for the runs (NTP_SERVER...).</summary>
+    public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
 
     public GameSession()
     {
@@ -29,6 +33,7 @@ public sealed class GameSession : IDisposable
         psi.Environment["GAME_SAVE_DIR"] = saveDir ?? SaveDir;
         psi.Environment["COGNITO_CLOUD_DIR"] = CloudDir;
         psi.Environment["FB_STANDIN_FILE"] = FacebookFile;
+        foreach (var pair in Env) psi.Environment[pair.Key] = pair.Value;
         using var p = Process.Start(psi);
         var err = p.StandardError.ReadToEndAsync();
         var outp = p.StandardOutput.ReadToEndAsync();

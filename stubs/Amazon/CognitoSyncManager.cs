@@ -13,10 +13,13 @@ namespace Amazon.CognitoSync.SyncManager
     {
         readonly Dictionary<string, Dataset> _datasets = new Dictionary<string, Dataset>();
         readonly string _localDir = Path.Combine(Application.persistentDataPath, "cognito");
-        readonly string _cloudDir = Environment.GetEnvironmentVariable("COGNITO_CLOUD_DIR") is string dir && dir != ""
-            ? dir : Path.Combine(Directory.GetCurrentDirectory(), "cloud");
+        readonly string _cloudDir = Environment.GetEnvironmentVariable("COGNITO_CLOUD_DIR") is string dir && dir.Length > 0 ? Path.GetFullPath(dir) : null;
 
-        public CognitoSyncManager(CognitoAWSCredentials credentials, AmazonCognitoSyncConfig config) { }
+        /// <summary>The cloud is the folder COGNITO_CLOUD_DIR names; without the setting, ./cloud, made on first use.</summary>
+        public CognitoSyncManager(CognitoAWSCredentials credentials, AmazonCognitoSyncConfig config)
+        {
+            _cloudDir ??= Directory.CreateDirectory("cloud").FullName;
+        }
 
         public Dataset OpenOrCreateDataset(string datasetName)
         {

@@ -23,7 +23,7 @@ namespace UnityEngine
         static readonly System.Random _rng = new System.Random();
         public static int Range(int min, int max) => max <= min ? min : _rng.Next(min, max);
         public static float Range(float min, float max) => min + (max - min) * value;
-        public static float value => _rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);
+        static float value => _rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);
         public static Vector3 insideUnitSphere
         {
             get

@@ -38,16 +38,13 @@ namespace UnityEngine
                                (p.m11 * v.y + p.m13 + 1f) * 0.5f * Screen.height, v.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position)
+        public Ray ScreenPointToRay(Vector3 position)
         {
             Matrix4x4 p = projectionMatrix;
             Vector3 v = new Vector3((position.x / Screen.width * 2f - 1f - p.m03) / p.m00,
-                                    (position.y / Screen.height * 2f - 1f - p.m13) / p.m11, position.z);
-            return transform.position + transform.rotation * v;
+                                    (position.y / Screen.height * 2f - 1f - p.m13) / p.m11, nearClipPlane);
+            return new Ray(transform.position + transform.rotation * v, transform.rotation * Vector3.forward);
         }
-
-        public Ray ScreenPointToRay(Vector3 position) =>
-            new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.rotation * Vector3.forward);
     }
 
     public class Renderer : Component
@@ -55,12 +52,13 @@ namespace UnityEngine
         public bool enabled = true;
 
         // A sprite of one world unit, scaled by the object and centred on it.
-        public Bounds bounds => UnitBounds(transform);
-
-        internal static Bounds UnitBounds(Transform t)
+        public Bounds bounds
         {
-            Vector3 s = t.lossyScale;
-            return new Bounds(t.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), 0f));
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), 0f));
+            }
         }
     }
 

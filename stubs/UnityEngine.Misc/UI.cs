@@ -1,7 +1,6 @@
 // Stand-in of the Unity engine: UI components (UnityEngine.UI); they keep their state, nothing is drawn.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -33,15 +32,10 @@ namespace UnityEngine.UI
         public Image image { get => _image ? _image : (_image = GetComponent<Image>()); set => _image = value; }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled) onClick.Invoke();
-        }
     }
 
     public class ScrollRect : Behaviour

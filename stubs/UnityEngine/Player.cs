@@ -218,6 +218,7 @@ namespace UnityEngine
                 output.Flush();
             }
             foreach (var mb in Behaviours().ToList()) if (mb._awoken) Messages.Send(mb, "OnApplicationQuit");
+            foreach (var go in SceneObjects(true).Where(g => g.transform.parent == null)) DestroyNow(go);
             output.Flush();
             return 0;
         }

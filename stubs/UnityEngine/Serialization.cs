@@ -38,6 +38,13 @@ namespace UnityEngine
                     if (t.Assembly == Engine && t != typeof(Behaviour) ? !f.IsStatic && !f.IsInitOnly : IsSerialized(f)) yield return f;
         }
 
+        /// <summary>As the engine's serializer makes an object: its parameterless constructor, or none at all.</summary>
+        public static object Create(Type t)
+        {
+            var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            return ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
+        }
+
         /// <summary>Creates the null serialized fields as a loaded scene has them: strings "", empty lists and arrays, nested classes.</summary>
         public static void FillDefaults(object o, int depth = 0)
         {
@@ -51,7 +58,7 @@ namespace UnityEngine
                     if (t == typeof(string)) f.SetValue(o, "");
                     else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
                     else if (IsList(t)) f.SetValue(o, Activator.CreateInstance(t));
-                    else if (IsCustom(t) && !t.IsValueType && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(o, v = Activator.CreateInstance(t));
+                    else if (IsCustom(t) && !t.IsValueType) f.SetValue(o, v = Create(t));
                 }
                 if (v != null && IsCustom(t) && !t.IsValueType) FillDefaults(v, depth + 1);
                 else if (v is IList list && !(v is Array a && a.Length == 0)) foreach (var item in list) if (item != null && IsCustom(item.GetType())) FillDefaults(item, depth + 1);
@@ -135,6 +142,12 @@ namespace UnityEngine
         {
             protected override List<MemberInfo> GetSerializableMembers(Type t) =>
                 Serialization.Fields(t).Where(f => !typeof(Object).IsAssignableFrom(f.FieldType)).Cast<MemberInfo>().ToList();
+            protected override JsonObjectContract CreateObjectContract(Type t)
+            {
+                var c = base.CreateObjectContract(t);
+                if (!t.IsAbstract && !t.IsValueType) { c.DefaultCreator = () => Serialization.Create(t); c.DefaultCreatorNonPublic = false; }
+                return c;
+            }
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
             {
                 var p = base.CreateProperty(member, ms);
