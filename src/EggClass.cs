@@ -93,6 +93,7 @@ public class EggClass : MonoBehaviour
         animator = GetComponent<Animator>();
         animator.SetInteger("EggState", 0);
         GetComponent<Collider2D>().enabled = true;
+        _isBlockUse = false;
         CheckChainBirdIsActive();
         // Started by name so that StopCoroutine("AutomaticDisable") can stop it.
         StartCoroutine("AutomaticDisable", ActiveTime);

@@ -121,7 +121,7 @@ public class SocialDataManager : Singleton<SocialDataManager> {
                 // Removes the user before deciding whether to add them back. Repeated friend-data
                 // messages then never duplicate an entry, and users who are no longer friends drop
                 // out.
-                if (TargetFriendsUsersData.Contains(gameUser)) TargetFriendsUsersData.Remove(gameUser);
+                TargetFriendsUsersData.RemoveAll(x => x.UserData.user.id.Equals(gameUser.UserData.user.id));
                 if (findedFBUser != null) {
                     TargetFriendsUsersData.Add(gameUser);
                 }

@@ -37,7 +37,12 @@ public sealed class GameSession : IDisposable
         using var p = Process.Start(psi);
         var err = p.StandardError.ReadToEndAsync();
         var outp = p.StandardOutput.ReadToEndAsync();
-        p.StandardInput.Write(commands.Replace("\r", ""));
+        // A line "#sleep MS" (a comment to the game) lets real time pass before the next commands.
+        foreach (var line in commands.Replace("\r", "").Split('\n'))
+        {
+            if (line.StartsWith("#sleep ")) { p.StandardInput.Flush(); System.Threading.Thread.Sleep(int.Parse(line.Substring(7))); }
+            p.StandardInput.Write(line + "\n");
+        }
         p.StandardInput.Close();
         if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException(outp.Result); }
         return outp.Result + err.Result;
