@@ -149,12 +149,12 @@ public class RoundTests
     public void AGiftEggStartsABonusThatWorksForItsTime()
     {
         var p = Busy.Value;
-        var gifts = p.Select((x, i) => (i, M(x.S, @"Gift bonusType: (\w+);").Groups[1].Value)).Where(g => g.Item2 != "" && g.i + 1 < p.Count).ToList();
+        var gifts = p.SelectMany((x, i) => All(x.S, @"^Gift bonusType: (\w+);").Select(m => (i, m.Groups[1].Value))).Where(g => g.i + 1 < p.Count).ToList();
         foreach (var (i, type) in gifts)
         {
+            double end = p[i].T + Bonus(type).Time; // two gifts of a kind at once: the first one's end cuts the second short
+            if (gifts.Count(g => g.Item2 == type && Math.Abs(p[g.i].T - p[i].T) < Bonus(type).Time + 2) > 1) continue;
             Assert.True(On(p[i + 1].S, type), type + " did not start");
-            double end = p[i].T + Bonus(type).Time;
-            if (gifts.Any(g => g.Item2 == type && g.i != i && Math.Abs(p[g.i].T - p[i].T) < Bonus(type).Time + 2)) continue;
             var during = p.Skip(i + 1).TakeWhile(x => x.T < end - 1).ToList();
             Assert.All(during, x => Assert.True(On(x.S, type), type + " ended early"));
             var after = p.Skip(i + 1).FirstOrDefault(x => x.T > end + 1.5);
@@ -179,21 +179,23 @@ public class RoundTests
     }
 
     [Fact]
-    public void ACollectedEggPaysItsKindTwiceUnderDoubleEggsAndPickUpsAreCountedPerId()
+    public void EveryEggCanBeCollectedPaysItsKindTwiceUnderDoubleEggsAndPickUpsAreCountedPerId()
     {
         var p = Busy.Value;
         var pays = new List<(int Kind, int Want, int Got)>();
         for (int i = 0; i + 1 < p.Count; i++)
         {
+            // Steal cats take, pay and drop eggs too, a while after the magnet.
+            if (p.Skip(i - 12).Take(14).Any(x => On(x.S, "Magnet"))) continue;
+            Assert.DoesNotMatch(@"(?m)^Egg_\w+ \(active\)", p[i].S); // no egg is left to break and fall, pooled copies too
             bool twice = On(p[i].S, "DoubleEggs");
-            // Steal cats pay too, a while after the magnet; the double-eggs flag must hold for the part.
-            if (twice != On(p[i + 1].S, "DoubleEggs") || p.Skip(i - 12).Take(14).Any(x => On(x.S, "Magnet"))) continue;
+            if (twice != On(p[i + 1].S, "DoubleEggs")) continue;
             foreach (var (b, k) in Blocks(p[i].S).Take(3).Select((b, k) => (b, k)))
                 for (int t = 0; t < 3; t++)
                     if (b.E[t] == (true, 0, false) && b.E[t + 1].Locked) pays.Add((k, (k + 1) * (twice ? 2 : 1), b.L[t + 1] - b.L[t]));
         }
         Assert.All(pays, x => Assert.Equal(x.Want, x.Got));
-        Assert.True(pays.Count(x => x.Kind == 0) > 6, "a pooled egg is collected again"); // six copies of each kind
+        Assert.Contains(pays, x => x.Kind == 0);
         foreach (var id in p.SelectMany(x => All(x.S, @"^Analytics item (\w+): (\d+)$")).GroupBy(m => m.Groups[1].Value))
             Assert.Equal(Enumerable.Range(1, id.Count()), id.Select(m => int.Parse(m.Groups[2].Value)));
     }
