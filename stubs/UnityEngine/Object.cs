@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public class Object
     {
         static int _nextId;
@@ -27,20 +25,12 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Cloner.Clone(original, parent, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, position, rotation);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (obj) Player.QueueDestroy(obj, t); }
         public static void DestroyObject(Object obj, float t = 0f) => Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) { if (obj) Player.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -48,9 +38,7 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => Player.SceneComponents(false).OfType<T>().FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => Player.SceneComponents(false).FirstOrDefault(type.IsInstanceOfType);
         public static T[] FindObjectsOfType<T>() where T : Object => Player.SceneComponents(false).OfType<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => Player.SceneComponents(false).Where(type.IsInstanceOfType).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -72,7 +60,6 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
         public string tag { get => _tag; set => _tag = value; }
-        public int layer { get; set; }
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         internal bool IsAsset => transform.root.gameObject._prefab;
@@ -112,11 +99,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)_components.FirstOrDefault(c => c is T && !c._destroyed);
         public Component GetComponent(Type type) => _components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed);
-        public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type && !c._destroyed);
         public T[] GetComponents<T>() => _components.Where(c => !c._destroyed).OfType<T>().ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            Player.Subtree(this).Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
         public T GetComponentInParent<T>()
         {
             for (var t = transform; t != null; t = t.parent) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
@@ -124,22 +107,18 @@ namespace UnityEngine
         }
         public bool CompareTag(string tag) => _tag == tag;
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName) => SendMessage(methodName, null);
+        public void SendMessage(string methodName, object value)
         {
             bool received = false;
             if (activeInHierarchy)
                 foreach (var c in _components.OfType<MonoBehaviour>().ToArray())
                     received |= Messages.Send(c, methodName, value, true);
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public static GameObject Find(string name) => Player.SceneObjects(false).FirstOrDefault(g => g.name == name || Player.PathOf(g).EndsWith("/" + name));
         public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Player.SceneObjects(false).Where(g => g._tag == tag).ToArray();
     }
 
@@ -152,15 +131,9 @@ namespace UnityEngine
         public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public Component GetComponent(string type) => _gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
         public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
         public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -186,9 +159,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
         internal readonly List<Invocation> _invokes = new List<Invocation>();
 
-        public bool useGUILayout { get; set; }
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
@@ -208,17 +178,12 @@ namespace UnityEngine
             var m = Messages.Find(GetType(), methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
         }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in _coroutines.Where(c => c.Routine == routine).ToArray()) c.Stop(); }
-        public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var c in _coroutines.Where(c => c.MethodName == methodName).ToArray()) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in _coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) => _invokes.Add(new Invocation(methodName, Time.time + time, -1));
         public void InvokeRepeating(string methodName, float time, float repeatRate) => _invokes.Add(new Invocation(methodName, Time.time + time, repeatRate));
-        public void CancelInvoke() => _invokes.Clear();
         public void CancelInvoke(string methodName) => _invokes.RemoveAll(i => i.Method == methodName);
-        public bool IsInvoking(string methodName) => _invokes.Any(i => i.Method == methodName);
-        public bool IsInvoking() => _invokes.Count > 0;
     }
 
     internal sealed class Invocation

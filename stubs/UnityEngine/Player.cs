@@ -116,7 +116,7 @@ namespace UnityEngine
             {
                 if (mb.enabled && mb.gameObject.activeInHierarchy) Messages.Send(mb, "OnDisable");
                 mb.StopAllCoroutines();
-                mb.CancelInvoke();
+                mb._invokes.Clear();
                 Messages.Send(mb, "OnDestroy");
             }
             c._destroyed = true;
@@ -168,9 +168,7 @@ namespace UnityEngine
         public static void Frame(Action input = null)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = 1f / 60f;
-            Time.unscaledTime += Time.unscaledDeltaTime;
-            Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
+            Time.deltaTime = Time.timeScale / 60f;
             Time.time += Time.deltaTime;
             RunStarts();
             if (input != null) input();
@@ -278,7 +276,6 @@ namespace UnityEngine
             for (int i = 1; i <= 12; i++)
             {
                 Input.MousePosition = Vector3.Lerp(from, to, i / 12f);
-                Input.MouseHeld = true;
                 Frame();
             }
             data.position = to;

@@ -68,7 +68,7 @@ namespace UnityEngine
 
     static class Cloner
     {
-        public static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
+        public static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original is ScriptableObject so)
             {
@@ -83,7 +83,6 @@ namespace UnityEngine
             foreach (var pair in map.ToArray())
                 if (pair.Key is Component c) Copy(c, pair.Value, map);
             copy.name = src.name + "(Clone)";
-            if (parent != null) copy.transform.SetParent(parent, false);
             if (position.HasValue) copy.transform.position = position.Value;
             if (rotation.HasValue) copy.transform.rotation = rotation.Value;
             copy._activeSelf = src._activeSelf;
@@ -93,7 +92,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name) { tag = src.tag };
             go._activeSelf = src._activeSelf;
             map[src] = go;
             foreach (var c in src._components)

@@ -12,12 +12,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
     }
@@ -43,22 +39,18 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> Keys = new HashSet<KeyCode>();
-        internal static bool MouseDown, MouseHeld;
+        internal static bool MouseDown;
         internal static Vector3 MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
         internal static readonly List<Touch> Touches = new List<Touch>();
 
-        internal static void EndFrame() { Keys.Clear(); MouseDown = MouseHeld = false; Touches.Clear(); }
+        internal static void EndFrame() { Keys.Clear(); MouseDown = false; Touches.Clear(); }
 
         public static bool GetKeyDown(KeyCode key) => Keys.Contains(key);
         public static bool GetKey(KeyCode key) => Keys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetMouseButtonDown(int button) => button == 0 && MouseDown;
-        public static bool GetMouseButton(int button) => button == 0 && (MouseDown || MouseHeld);
-        public static bool GetMouseButtonUp(int button) => false;
         public static Vector3 mousePosition => MousePosition;
         public static int touchCount => Touches.Count;
         public static Touch GetTouch(int index) => Touches[index];
-        public static Touch[] touches => Touches.ToArray();
         public static Vector3 acceleration { get; internal set; }
     }
 
@@ -116,7 +108,6 @@ namespace UnityEngine
         public static void LogWarningFormat(string format, params object[] args) => Emit(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Emit(LogType.Error, message);
         public static void LogError(object message, Object context) => Emit(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Emit(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception)
         {
             var at = exception.StackTrace?.Split('\n').FirstOrDefault()?.Trim();
@@ -134,14 +125,10 @@ namespace UnityEngine
 
         static void Set(string key, object value) { Prefs[key] = value; Save(); }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Prefs.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs));
     }
 
@@ -150,7 +137,6 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
         public override string ToString() => text;
     }
 
@@ -219,9 +205,7 @@ namespace UnityEngine
         public string url { get; }
         public string error { get; private set; }
         public bool isDone => _task.IsCompleted;
-        public byte[] bytes => _bytes;
         public string text => System.Text.Encoding.UTF8.GetString(_bytes);
-        public Texture2D texture => new Texture2D(2, 2);
         public override bool keepWaiting => !isDone;
         public void Dispose() { }
         public static string EscapeURL(string s) => System.Net.WebUtility.UrlEncode(s);
