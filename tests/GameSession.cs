@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 
 public sealed class GameSession : IDisposable
 {
@@ -47,6 +48,25 @@ public sealed class GameSession : IDisposable
         if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException(outp.Result); }
         return outp.Result + err.Result;
     }
+
+    /// <summary>The nth printout of `show name` (its header line and field lines), or "" if none.</summary>
+    public static string Block(string output, string name, int nth = 0)
+    {
+        var lines = output.Replace("\r", "").Split('\n');
+        var head = new Regex(@"^(\S*/)?" + Regex.Escape(name) + @" \((in)?active\)");
+        for (int i = 0, seen = 0; i < lines.Length; i++)
+            if (head.IsMatch(lines[i]) && seen++ == nth)
+            {
+                string block = lines[i];
+                while (++i < lines.Length && lines[i].StartsWith("  ")) block += "\n" + lines[i];
+                return block;
+            }
+        return "";
+    }
+
+    /// <summary>The text of the nth `show name` of a label.</summary>
+    public static string Text(string output, string name, int nth = 0) =>
+        Regex.Match(Block(output, name, nth), "Text: text=\"(.*)\"").Groups[1].Value;
 
     public void Dispose()
     {

@@ -6,27 +6,10 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static GameSession;
 
 public class StartTests
 {
-    /// <summary>The nth printout of `show name` (its header line and field lines), or "" if none.</summary>
-    static string Block(string output, string name, int nth = 0)
-    {
-        var lines = output.Replace("\r", "").Split('\n');
-        var head = new Regex(@"^(\S*/)?" + Regex.Escape(name) + @" \((in)?active\)");
-        for (int i = 0, seen = 0; i < lines.Length; i++)
-            if (head.IsMatch(lines[i]) && seen++ == nth)
-            {
-                string block = lines[i];
-                while (++i < lines.Length && lines[i].StartsWith("  ")) block += "\n" + lines[i];
-                return block;
-            }
-        return "";
-    }
-
-    static string Text(string output, string name, int nth = 0) =>
-        Regex.Match(Block(output, name, nth), "Text: text=\"(.*)\"").Groups[1].Value;
-
     /// <summary>The values a label shows in the `show` listings, in order.</summary>
     static string[] Label(string output, string name) =>
         Regex.Matches(output, "(?m)^(?:\\S*/)?" + Regex.Escape(name) + ": (.*?)\r?$").Select(m => m.Groups[1].Value).ToArray();

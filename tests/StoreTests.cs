@@ -3,28 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static GameSession;
 
 public class StoreTests
 {
-    /// <summary>The nth printout of `show name` (its header line and field lines), or "" if none.</summary>
-    static string Block(string output, string name, int nth = 0)
-    {
-        var lines = output.Replace("\r", "").Split('\n');
-        var head = new Regex(@"^(\S*/)?" + Regex.Escape(name) + @" \((in)?active\)");
-        for (int i = 0, seen = 0; i < lines.Length; i++)
-            if (head.IsMatch(lines[i]) && seen++ == nth)
-            {
-                string block = lines[i];
-                while (++i < lines.Length && lines[i].StartsWith("  ")) block += "\n" + lines[i];
-                return block;
-            }
-        return "";
-    }
-
-    /// <summary>The text of the nth `show name` of a label.</summary>
-    static string Text(string output, string name, int nth = 0) =>
-        Regex.Match(Block(output, name, nth), "Text: text=\"(.*)\"").Groups[1].Value;
-
     const string Start = "wait 3\n";
     const string Shop = "ShopWindow/ContentContainer";
     const string Hidden = "anchoredPosition (0.0, -1280.0)", Shown = "anchoredPosition (0.0, 0.0)";

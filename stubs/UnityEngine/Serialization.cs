@@ -85,7 +85,6 @@ namespace UnityEngine
             copy.name = src.name + "(Clone)";
             if (position.HasValue) copy.transform.position = position.Value;
             if (rotation.HasValue) copy.transform.rotation = rotation.Value;
-            copy._activeSelf = src._activeSelf;
             Player.Awaken(Player.Subtree(copy).SelectMany(g => g._components).ToList());
             return (Object)map[original];
         }
