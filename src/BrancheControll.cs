@@ -261,8 +261,8 @@ public class BrancheControll : MonoBehaviour
     }
 
     /// <summary>
-    /// The cat argument only supplies mass and height; the cat actually dropped is always the
-    /// bottom of that side's stack.
+    /// The cat dropped is always the bottom of that side's stack, and its mass and height come off;
+    /// the cat argument is not read.
     /// </summary>
     public void RemoveCatFromBranche(Transform cat, string side)
     {
@@ -272,10 +272,9 @@ public class BrancheControll : MonoBehaviour
                 if (CurrentCatsInLeftBranche <= 0)
                     return;
 
-                LeftBrancheMass -= cat.GetComponent<Cat>().Mass;
-                LeftY -= cat.GetComponent<Renderer>().bounds.extents.y;
-                
                 var lastCatLeft = LeftBrancheCatsList[LeftBrancheCatsList.Count - 1].GetComponent<Cat>();
+                LeftBrancheMass -= lastCatLeft.Mass;
+                LeftY -= lastCatLeft.GetComponent<Renderer>().bounds.extents.y;
 
                 lastCatLeft.RemoveFromBranche();
                 LeftBrancheCatsList.Remove(lastCatLeft.transform);
@@ -284,10 +283,9 @@ public class BrancheControll : MonoBehaviour
                 if (CurrentCatsInRightBranche <= 0)
                     return;
 
-                RightBrancheMass -= cat.GetComponent<Cat>().Mass;
-                RightY -= cat.GetComponent<Renderer>().bounds.extents.y;
-
                 var lastCatRight = RightBrancheCatsList[RightBrancheCatsList.Count - 1].GetComponent<Cat>();
+                RightBrancheMass -= lastCatRight.Mass;
+                RightY -= lastCatRight.GetComponent<Renderer>().bounds.extents.y;
 
                 lastCatRight.RemoveFromBranche();
                 RightBrancheCatsList.Remove(lastCatRight.transform);

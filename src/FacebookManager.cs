@@ -172,10 +172,11 @@ public class FacebookManager : MonoBehaviour
         {
             if (FB.IsLoggedIn)
             {
-                // The setter already sends LogIn, so subscribers receive it twice.
+                // The profile comes first: LogIn subscribers query the scores, which are matched
+                // to the player's id. The setter already sends LogIn, so subscribers receive it twice.
+                GetProfile();
                 IsLogIn = FB.IsLoggedIn;
                 SendFBMessage(FBMessage.LogIn);
-                GetProfile();
                 Debug.Log("Is logged in");
             }
             else
@@ -406,7 +407,7 @@ public class FacebookManager : MonoBehaviour
 
         if (data != null)
         {
-            SocialDataManager.Instance.MainUserData.UserData.score = data.score;
+            SocialDataManager.Instance.MainUserData.UserData.score = Scores = data.score;
         }
 
         SendFBMessage(FBMessage.GetScoresJsonData, result.RawResult);

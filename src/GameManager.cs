@@ -59,6 +59,7 @@ public class GameManager : MonoBehaviour
     bool activateDoubleScoresBooster;
     [SerializeField]
     bool activateDoubleEggsBonus;
+    bool activateDoubleEggsGift;
     [HeaderAttribute("Adding Scores Settings")]
     public float AddScoresDelay = 0.1f;
     public int AddScoresValue = 10;
@@ -110,7 +111,7 @@ public class GameManager : MonoBehaviour
 
     private void GameDoubleEggs_onSendBoosterMessage(GameBonusType bType, bool isActive)
     {
-        activateDoubleEggsBonus = isActive;
+        activateDoubleEggsGift = isActive;
     }
 
     private void GameBoostersManager_OnBoosterStateUpdate(string boosterId)
@@ -243,7 +244,7 @@ public class GameManager : MonoBehaviour
 
     public void AddEggs(int val)
     {
-        if (activateDoubleEggsBonus)
+        if (activateDoubleEggsBonus || activateDoubleEggsGift)
         {
             PickupEggs += val * 2;
             Singleton<StoreManager>.Instance.AddValuteCounts(PurchaseValuteType.Eggs, val*2);

@@ -185,13 +185,14 @@ public class SocialDataManager : Singleton<SocialDataManager> {
         }
     }
     /// <summary>
-    /// Replaces the score with val rather than adding to it. The social network score and the medal
-    /// checks both use the same value.
+    /// Replaces the score with val rather than adding to it, and counts one played game. The social
+    /// network score and the medal checks both use the same value.
     /// </summary>
     public void AddScoresAmmount(int val) {
         if (MainUserData != null) {
             int scores = val;
             MainUserData.UserData.score = scores;
+            MainUserData.PlayedGamesAmmount++;
             FacebookManager.Instance.SetScores(scores);
             CheckIfNeedAddMedals(scores);
         }        

@@ -63,14 +63,16 @@ public class RoundTests
     }
 
     [Fact]
-    public void DraggingACatHangsItOnThatSideFourASideAndTappingOneDropsIt()
+    public void DraggingACatHangsItOnThatSideFourASideAndTappingOneDropsTheBottomOne()
     {
+        const string tap = "tap RightCatCatchpoint/Cat_1_Normal\n" + Mark + "show BrancheControll\n";
         var p = Parts(Play(Start + Rep(5, _ => "drag Cat1Button left\n") + Mark + "show BrancheControll\nshow Cat_1_Normal\n" +
-            "drag Cat3Button right\n" + Mark + "show BrancheControll\ntap Cat_1_Normal\n" + Mark + "show BrancheControll\n"));
+            "drag Cat1Button right\ndrag Cat3Button right\n" + Mark + "show BrancheControll\n" + tap + tap));
         Assert.Equal((20, 0), Masses(p[1])); // the fifth cat is not hung
         Assert.Matches(@"(?m)^LeftCatCatchpoint/Cat_1_Normal \(active\)", p[1]);
-        Assert.Equal((20, 8), Masses(p[2]));
-        Assert.Equal((15, 8), Masses(p[3]));
+        Assert.Equal((20, 13), Masses(p[2]));
+        Assert.Equal((20, 5), Masses(p[3])); // the tapped cat 1 stays: cat 3 below it falls
+        Assert.Equal((20, 0), Masses(p[4]));
     }
 
     [Fact]
@@ -141,7 +143,7 @@ public class RoundTests
     static (string Flag, int Time) Bonus(string type) => type switch
     {
         "Magnet" => ("GameBonusMagnet: .*_isUsed=True", 10), "FreezeBranche" => ("BrancheControll: .*Automat=False", 15),
-        "DoubleScore" => ("GameManager: .*activateDoubleScoresBooster=True", 20), _ => ("GameManager: .*activateDoubleEggsBonus=True", 15),
+        "DoubleScore" => ("GameManager: .*activateDoubleScoresBooster=True", 20), _ => ("GameManager: .*activateDoubleEggsGift=True", 15),
     };
     static bool On(string part, string type) => M(part, "^  " + Bonus(type).Flag).Success;
 
@@ -164,6 +166,22 @@ public class RoundTests
             for (int k = 1; type == "DoubleScore" && k < during.Count; k++) // the score rises 200 a second, not 100
                 Assert.True(I(during[k].S, "Text", "text") - I(during[k - 1].S, "Text", "text") > 150 * (during[k].T - during[k - 1].T));
         }
+    }
+
+    [Fact]
+    public void TheBoughtEggX2BoosterStillPaysDoubleAfterADoubleEggsGiftEnds()
+    {
+        // Gifts are random: rounds are played until eggs are collected 16 s after a double-eggs gift (15 s).
+        for (int run = 0; run < 6; run++)
+        {
+            var p = Parts(Play("click menu_button_booster_egg_bonus_x2/PurchaseAlternativeButton\n" + Start + Rep(4, _ => "drag Cat1Button left\ndrag Cat1Button right\n") +
+                Rep(480, _ => Mark + "wait 0.25\nclick PurchaseLiveButton\n" + Rep(4, i => $"tap Egg_{Kinds[i]}\n") + "show EggsLable\n"))).Skip(1).ToList();
+            var eggs = p.Select(x => I(x, "Text", "text")).ToList();
+            Assert.All(eggs, x => Assert.Equal(0, x % 2)); // normal and x3 eggs pay 2 and 6
+            int gift = p.FindIndex(x => x.Contains("Gift bonusType: DoubleEggs"));
+            if (gift >= 0 && gift + 64 < p.Count && eggs[^1] > eggs[gift + 64]) return;
+        }
+        Assert.Fail("no eggs collected after a double-eggs gift in six rounds");
     }
 
     [Fact]

@@ -136,6 +136,21 @@ public class SocialTests
         string me = Record(s, Me);
         Assert.Contains("\"score\":" + score, me);
         Assert.Contains("\"Medals\":[]", me);
+        s.Run(Start + Login + "quit\n"); // the next login reads the score back from Facebook
+        Assert.Contains("\"score\":" + score, Record(s, Me));
+    }
+
+    [Fact]
+    public void PlayedRounds_CountedInTheCloudRecord_ShownInAFriendsCollectTab()
+    {
+        using var s = new GameSession();
+        s.Run(Start + Login + LostRound + "quit\n");
+        s.Run(Start + Login + LostRound + "quit\n"); // the count comes back from the cloud at login
+        s.Env["FB_STANDIN_FILE"] = Path.Combine(s.Dir, "maria.json");
+        File.WriteAllText(s.Env["FB_STANDIN_FILE"], "{\"me\":{\"id\":\"" + Maria + "\",\"first_name\":\"Maria\",\"score\":31}," +
+            "\"friends\":[{\"id\":\"" + Me + "\",\"name\":\"Alex\",\"score\":12}]}");
+        var o = s.Run(Start + Login + "click TFCollectButton\nshow\nquit\n", Path.Combine(s.Dir, "maria"));
+        Assert.Contains("TFCollectContent/Alex/ScoresGroup/FProgressBar/PBFillScoresLable: 2/50 hunts", o);
     }
 
     #endregion

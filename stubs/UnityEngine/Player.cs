@@ -258,7 +258,7 @@ namespace UnityEngine
         }
 
         static IEnumerable<GameObject> Named(string name, bool activeOnly) =>
-            SceneObjects(true).Where(g => (g.name == name || PathOf(g).EndsWith("/" + name)) && (!activeOnly || g.activeInHierarchy))
+            SceneObjects(true).Where(g => ("/" + PathOf(g)).EndsWith("/" + name) && (!activeOnly || g.activeInHierarchy))
                 .OrderBy(g => g.activeInHierarchy ? 0 : 1);
 
         static void Drag(string arg)
