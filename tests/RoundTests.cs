@@ -172,16 +172,16 @@ public class RoundTests
     public void TheBoughtEggX2BoosterStillPaysDoubleAfterADoubleEggsGiftEnds()
     {
         // Gifts are random: rounds are played until eggs are collected 16 s after a double-eggs gift (15 s).
-        for (int run = 0; run < 6; run++)
+        for (int run = 0; run < 12; run++)
         {
             var p = Parts(Play("click menu_button_booster_egg_bonus_x2/PurchaseAlternativeButton\n" + Start + Rep(4, _ => "drag Cat1Button left\ndrag Cat1Button right\n") +
-                Rep(480, _ => Mark + "wait 0.25\nclick PurchaseLiveButton\n" + Rep(4, i => $"tap Egg_{Kinds[i]}\n") + "show EggsLable\n"))).Skip(1).ToList();
+                Rep(600, _ => Mark + "wait 0.25\nclick PurchaseLiveButton\n" + Rep(4, i => $"tap Egg_{Kinds[i]}\n") + "show EggsLable\n"))).Skip(1).ToList();
             var eggs = p.Select(x => I(x, "Text", "text")).ToList();
             Assert.All(eggs, x => Assert.Equal(0, x % 2)); // normal and x3 eggs pay 2 and 6
             int gift = p.FindIndex(x => x.Contains("Gift bonusType: DoubleEggs"));
             if (gift >= 0 && gift + 64 < p.Count && eggs[^1] > eggs[gift + 64]) return;
         }
-        Assert.Fail("no eggs collected after a double-eggs gift in six rounds");
+        Assert.Fail("no eggs collected after a double-eggs gift in twelve rounds");
     }
 
     [Fact]
