@@ -3,8 +3,8 @@ using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// Tilts the branch toward the heavier side and fails the game past 45 degrees from the start
-/// rotation.
+/// Tilts the branch toward the heavier side and fails the game past MaxFailAngel (45) degrees from
+/// the start rotation.
 /// </summary>
 public class BrancheControll : MonoBehaviour
 {
@@ -87,11 +87,11 @@ public class BrancheControll : MonoBehaviour
 
     void FixedUpdate()
     {
-        // Quaternion.Angle is unsigned, so either side past 45 degrees fails.
+        // Quaternion.Angle is unsigned, so either side past MaxFailAngel degrees fails.
         AngleZ = Quaternion.Angle(startRot, transform.rotation);
 
         // isFailed makes GameFail fire once until ResetBranche clears it.
-        if (AngleZ > 45f && isFailed == false)
+        if (AngleZ > MaxFailAngel && isFailed == false)
         {
             isFailed = true;
             GameGUIManager.Instance.GameFail();

@@ -232,17 +232,17 @@ public class EggClass : MonoBehaviour
 
         yield return waitSeconds;
 
-        ActivateChain(false);
-
         // A special egg that times out is swapped for a normal egg carrying its chains, and
         // disappears.
         if (EggCurrentType != EggType.Normal)
         {
             CreateNormalEggAfterGift();
+            ActivateChain(false);
             this.gameObject.SetActive(false);
         }
         else if (EggCurrentType == EggType.Normal)
         {
+            ActivateChain(false);
             if (SFXManager.Instance != null)
             {
                 SFXManager.Instance.PlaySound(CrackEgg);

@@ -59,7 +59,7 @@ public class GameBonusFreezeBranche : MonoBehaviour,IGameBonus
     public void Use()
     {
         StopCoroutine("UseNumerator");
-        StartCoroutine(UseNumerator());
+        StartCoroutine("UseNumerator");
     }
 
     IEnumerator UseNumerator()

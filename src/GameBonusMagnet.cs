@@ -60,7 +60,7 @@ public class GameBonusMagnet : MonoBehaviour, IGameBonus
     public void Use()
     {
         StopCoroutine("UseNumerator");
-        StartCoroutine(UseNumerator());
+        StartCoroutine("UseNumerator");
     }
 
     IEnumerator UseNumerator()

@@ -23,6 +23,7 @@ public class GameDoubleEggs : MonoBehaviour,IGameBonus
 
     public bool _isUsed = false;
     float _activeTime;
+    Coroutine _useRoutine;
 
     void Start()
     {
@@ -34,7 +35,7 @@ public class GameDoubleEggs : MonoBehaviour,IGameBonus
         // A second Use while running is ignored rather than extending the timer.
         if (!_isUsed)
         {
-            StartCoroutine(UseNumerator(ActiveTime, ObjectRenderer));
+            _useRoutine = StartCoroutine(UseNumerator(ActiveTime, ObjectRenderer));
         }
     }
 
@@ -62,11 +63,12 @@ public class GameDoubleEggs : MonoBehaviour,IGameBonus
     }
 
     /// <summary>
-    /// Sends the end message but leaves _isUsed as it was.
+    /// Stops the timer, sends the end message and frees the bonus for the next Use.
     /// </summary>
     public void StopWork()
     {
-        StopCoroutine("UseNumerator");
+        if (_useRoutine != null) StopCoroutine(_useRoutine);
+        _isUsed = false;
         ObjectRenderer.enabled = false;
         if (onSendBoosterMessage != null)
             onSendBoosterMessage(BType, false);

@@ -24,6 +24,7 @@ public class GameDoubleScore : MonoBehaviour, IGameBonus
     public bool _isUsed = false;
     [SerializeField]
     float _activeTime;
+    Coroutine _useRoutine;
 
     void Start()
     {
@@ -43,8 +44,8 @@ public class GameDoubleScore : MonoBehaviour, IGameBonus
     public void Use()
     {
         // Restarting resets the timer instead of running two timers.
-        StopCoroutine("UseNumerator");
-        StartCoroutine(UseNumerator(ActiveTime, ObjectRenderer));
+        if (_useRoutine != null) StopCoroutine(_useRoutine);
+        _useRoutine = StartCoroutine(UseNumerator(ActiveTime, ObjectRenderer));
         // Invoked without a null check, so a subscriber must exist.
         onSendBoosterMessage(true);
     }
@@ -67,7 +68,8 @@ public class GameDoubleScore : MonoBehaviour, IGameBonus
 
     public void StopWork()
     {
-        StopCoroutine("UseNumerator");
+        if (_useRoutine != null) StopCoroutine(_useRoutine);
+        _isUsed = false;
         if (ObjectRenderer != null) ObjectRenderer.SetActive(false);
         onSendBoosterMessage(false);
     }

@@ -142,7 +142,7 @@ public class GameManager : MonoBehaviour
         start_birdsToGiftEgg = BirdsToGiftEgg;
         start_eggsToChainBird = EggsToChainBird;
 
-        if (GameManager.FailsIndex % TimesBetweenAdvertisment == 0)
+        if (TimesBetweenAdvertisment > 0 && GameManager.FailsIndex % TimesBetweenAdvertisment == 0)
         {
             AdvertiseService.ShowInterstitial();
         }

@@ -54,9 +54,8 @@ public class HandController : MonoBehaviour
   
     public IEnumerator MoveToCatGUIButton()
     {
-        // Only y is compared within 0.1, so the loop ends once the height matches even if x is
-        // still off.
-        while (Mathf.Abs(myRect.position.y - targetPosition.y) > 0.1f)
+        // The loop ends once the hand is within 0.1 of the target.
+        while (Vector3.Distance(myRect.position, targetPosition) > 0.1f)
         {
             myRect.position = Vector3.MoveTowards(myRect.position, targetPosition, MoveSpeed * Time.deltaTime);
             yield return null;

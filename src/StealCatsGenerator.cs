@@ -8,13 +8,15 @@ public class StealCatsGenerator : MonoBehaviour {
     [SerializeField]
     float ActiveTime = 20.0f;
 
+    GameBonusMagnet.MessageHandler _magnetHandler;
+
     /// <summary>
-    /// Subscribed in Awake, and every message turns egg blocking off on all eggs in the scene, not
-    /// only on eggs held by a cat.
+    /// Subscribed in Awake and removed in OnDestroy, and every message turns egg blocking off on all
+    /// eggs in the scene, not only on eggs held by a cat.
     /// </summary>
     private void Awake ()
     {
-        GameBonusMagnet.onSendMessage += delegate (GameManager.GMMessage message, bool isActive) {
+        GameBonusMagnet.onSendMessage += _magnetHandler = delegate (GameManager.GMMessage message, bool isActive) {
             if (message != GameManager.GMMessage.ActivateMagnetBonus) {
                 return;
             }
@@ -80,6 +82,7 @@ public class StealCatsGenerator : MonoBehaviour {
 
     private void OnDestroy ()
     {
+        GameBonusMagnet.onSendMessage -= _magnetHandler;
         Bird.onCreateEgg -= BirdOnCreateEgg;
     }
 }

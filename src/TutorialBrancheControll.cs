@@ -279,11 +279,11 @@ public class TutorialBrancheControll : MonoBehaviour
             case "Left":
                 if (CurrentCatsInLeftBranche > 0)
                 {
-                    LeftBrancheMass -= cat.GetComponent<Cat>().Mass;
+                    LeftBrancheMass -= cat.GetComponent<TutorialCat>().Mass;
                     LeftY = LeftY - (cat.GetComponent<Renderer>().bounds.extents.y);
-                    Cat temp = LeftBrancheCatsList[LeftBrancheCatsList.Count - 1].GetComponent<Cat>();
-                    temp.GetAnimator().SetBool("Handing", false);
-                    temp.GetAnimator().SetBool("Fall", true);
+                    TutorialCat temp = LeftBrancheCatsList[LeftBrancheCatsList.Count - 1].GetComponent<TutorialCat>();
+                    temp._animator.SetBool("Handing", false);
+                    temp._animator.SetBool("Fall", true);
                     temp.gameObject.GetComponent<Rigidbody2D>().isKinematic = false;
                     StartCoroutine(temp.WaitAndHide(1.5f));
                     LeftBrancheCatsList.RemoveAt(LeftBrancheCatsList.Count - 1);

@@ -18,12 +18,6 @@ public class TutorialEgg : MonoBehaviour
             }
 
         GetComponent<Animator>().SetInteger("EggState", 1);
-        if (SFXManager.Instance != null)
-            if (SFXManager.Instance.SoundEnabled)
-            {
-                SFXManager.Instance.PlaySound(TapEgg, 1f);
-            }
-
     }
 
     public void DeactivateEgg()

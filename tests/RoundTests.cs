@@ -154,7 +154,7 @@ public class RoundTests
         var gifts = p.SelectMany((x, i) => All(x.S, @"^Gift bonusType: (\w+);").Select(m => (i, m.Groups[1].Value))).Where(g => g.i + 1 < p.Count).ToList();
         foreach (var (i, type) in gifts)
         {
-            double end = p[i].T + Bonus(type).Time; // two gifts of a kind at once: the first one's end cuts the second short
+            double end = p[i].T + Bonus(type).Time; // two gifts of a kind at once: AGiftForARunningBonusRestartsItsTime
             if (gifts.Count(g => g.Item2 == type && Math.Abs(p[g.i].T - p[i].T) < Bonus(type).Time + 2) > 1) continue;
             Assert.True(On(p[i + 1].S, type), type + " did not start");
             var during = p.Skip(i + 1).TakeWhile(x => x.T < end - 1).ToList();
@@ -182,6 +182,70 @@ public class RoundTests
             if (gift >= 0 && gift + 64 < p.Count && eggs[^1] > eggs[gift + 64]) return;
         }
         Assert.Fail("no eggs collected after a double-eggs gift in twelve rounds");
+    }
+
+    // Rounds of 100 s, four cats a side: gift eggs are tapped, the others time out; each part shows the bonuses and each side's eggs.
+    static readonly List<List<(string S, double T)>> Long = new();
+    static List<(string S, double T)> LongRound(int k)
+    {
+        while (Long.Count <= k)
+        {
+            var o = Play(Start + Rep(4, _ => "drag Cat1Button left\ndrag Cat1Button right\n") + Rep(400, _ => Mark + "wait 0.25\nclick PurchaseLiveButton\n" +
+                "tap Egg_gift\nshow GameManager\nshow GameBonusMagnet\nshow BrancheControll\nshow Egg_normal/egg-flash\n" +
+                Rep(12, i => $"show {(i < 6 ? "Left" : "Right")}CatCatchpoint/Egg_{Kinds[i % 6]}\n")));
+            double frames = 0;
+            Long.Add(Parts(o).Skip(1).Select(s => (s, (frames += 17 - All(s, "^no active button|^nothing to tap").Count()) / 60)).ToList());
+        }
+        return Long[k];
+    }
+
+    static List<(string Path, string X, double Y, int Chains)> Eggs(string part) =>
+        All(part, @"^(\w+/Egg_\w+) \(active\) position \(([-\d.]+), ([-\d.]+).*\n(?:  .*\n)*?  Egg\w*: [^\n]*?chainCount=(\d)")
+            .Select(m => (m.Groups[1].Value, m.Groups[2].Value, D(m.Groups[3].Value), int.Parse(m.Groups[4].Value))).ToList();
+
+    [Fact]
+    public void AGiftForARunningBonusRestartsItsTime()
+    {
+        for (int k = 0; k < 16; k++)
+        {
+            var p = LongRound(k);
+            var gifts = p.SelectMany((x, i) => All(x.S, @"^Gift bonusType: (\w+);").Select(m => (i, Type: m.Groups[1].Value))).ToList();
+            // A magnet, freeze or double-score gift while that bonus is on, and none of its kind after it in its time.
+            var again = gifts.Where(g => g.Type != "DoubleEggs" && g.i > 0 && On(p[g.i - 1].S, g.Type) && p[^1].T > p[g.i].T + Bonus(g.Type).Time + 2 &&
+                !gifts.Any(h => h.Type == g.Type && h.i > g.i && p[h.i].T < p[g.i].T + Bonus(g.Type).Time + 2)).ToList();
+            foreach (var (i, type) in again)
+            {
+                double end = p[i].T + Bonus(type).Time;
+                Assert.All(p.Skip(i).TakeWhile(x => x.T < end - 1), x => Assert.True(On(x.S, type), type + " ended before its restarted time"));
+                Assert.False(On(p.First(x => x.T > end + 1.5).S, type), type + " did not end");
+            }
+            if (again.Count > 0) return;
+        }
+        Assert.Fail("no gift for a running bonus in sixteen rounds");
+    }
+
+    [Fact]
+    public void ASpecialEggThatTimesOutLeavesANormalEggWithItsChains()
+    {
+        for (int k = 0; k < 16; k++)
+        {
+            var p = LongRound(k);
+            bool chained = false;
+            for (int i = 1; i < p.Count; i++)
+            {
+                // The new normal egg: a flashing normal egg where a special egg was a part before, the chained bird still there.
+                var flash = M(p[i].S, @"^\w+/Egg_normal/egg-flash \(active\) position \(([-\d.]+), ([-\d.]+)");
+                if (!flash.Success || F(p[i - 1].S, "GameManager", "chainBirdActive") != "True" || F(p[i].S, "GameManager", "chainBirdActive") != "True") continue;
+                bool At((string Path, string X, double Y, int) e) => e.X == flash.Groups[1].Value && Math.Abs(e.Y - D(flash.Groups[2].Value)) < 0.25;
+                var was = Eggs(p[i - 1].S).Where(e => At(e) && !e.Path.EndsWith("Egg_normal")).ToList();
+                var now = Eggs(p[i].S).Where(e => At(e) && e.Path.EndsWith("Egg_normal")).ToList();
+                if (was.Count != 1 || now.Count != 1 || Eggs(p[i].S).Any(e => At(e) && e.Path == was[0].Path)) continue;
+                Assert.Equal(was[0].Chains, now[0].Chains);
+                chained |= was[0].Chains > 0;
+            }
+            if (chained) return;
+        }
+        Assert.Fail("no chained special egg timed out in sixteen rounds");
     }
 
     [Fact]

@@ -63,11 +63,10 @@ namespace UnityEngine
         object _wait;
         float _until;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        /// <summary>methodName: set only when started by name, as StopCoroutine(name) stops only those.</summary>
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
-            Owner = owner; Routine = routine;
-            var n = routine.GetType().Name;
-            MethodName = n.StartsWith("<") ? n.Substring(1, n.IndexOf('>') - 1) : n;
+            Owner = owner; Routine = routine; MethodName = methodName;
         }
 
         internal bool Ready()

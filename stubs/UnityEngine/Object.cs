@@ -159,7 +159,8 @@ namespace UnityEngine
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
         internal readonly List<Invocation> _invokes = new List<Invocation>();
 
-        public Coroutine StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
+        Coroutine StartCoroutine(IEnumerator routine, string methodName)
         {
             if (routine == null) return null;
             if (!gameObject.activeInHierarchy)
@@ -167,7 +168,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine(this, routine);
+            var co = new Coroutine(this, routine, methodName);
             _coroutines.Add(co);
             co.Step();
             return co;
@@ -176,9 +177,10 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = Messages.Find(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
+            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }), methodName);
         }
         public void StopCoroutine(string methodName) { foreach (var c in _coroutines.Where(c => c.MethodName == methodName).ToArray()) c.Stop(); }
+        public void StopCoroutine(Coroutine routine) => routine.Stop();
         public void StopAllCoroutines() { foreach (var c in _coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) => _invokes.Add(new Invocation(methodName, Time.time + time, -1));
