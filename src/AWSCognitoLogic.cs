@@ -35,8 +35,8 @@ public class AWSCognitoLogic : MonoBehaviour
 
         if (aws != null)
         {
-            // Local data is deleted and synced again first, so the load below returns the cloud copy.
-            aws.DeleteLocalData();
+            // Synced first; the load below reads this device's copy, which the sync brings up to date when
+            // the cloud answers. Wiping it here would leave nothing to read until then.
             aws.InvokeSync();
 
             var data =  aws.LoadData("SavedFriendsData");

@@ -139,7 +139,7 @@ public class AWSCognitoSyncManager : MonoBehaviour
     {
         if (UsersDataInfo == null)
         {
-            return;
+            UsersDataInfo = SyncManager.OpenOrCreateDataset("UsersDataInfo");
         }
 
         UsersDataInfo.OnSyncSuccess += HandleSyncSuccess;

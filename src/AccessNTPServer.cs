@@ -97,12 +97,13 @@ public class AccessNTPServer : MonoBehaviour
         }
         catch (SocketException ex)
         {
+            socket.Close();
             if (!ex.NativeErrorCode.Equals(10035))
             {
                 Debug.Log("Still Connected, but the Send would block");
                 _i++;
-                return;
             }
+            return;
         }
 
         //Offset to get to the "Transmit Timestamp" field (time at which the reply 

@@ -259,16 +259,16 @@ public class AchievementsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Save data replaces the whole list; otherwise the bundled defaults are appended to the
-    /// serialized list.
+    /// Save data replaces the whole list; without a readable save the bundled defaults are appended
+    /// to the serialized list.
     /// </summary>
     IEnumerator LoadAchievementsCoroutine()
     {
         string path = Application.persistentDataPath + "/Ach.sav";
+        AchievementsBinaryContainer loadedData = null;
 
         if (System.IO.File.Exists(path))
         {
-            AchievementsBinaryContainer loadedData = null;
             using (System.IO.FileStream fileStream = new System.IO.FileStream(path,
                 System.IO.FileMode.Open))
             {
@@ -287,8 +287,7 @@ public class AchievementsManager : MonoBehaviour
                 }
             }
 
-            // An unreadable or empty save keeps the current list untouched rather than falling
-            // back to defaults.
+            // An unreadable save, or one without a list, falls back to the defaults below.
             if (loadedData != null && loadedData.Achievements != null)
             {
                 AchContainer.Achievements = new List<AchievementStorageData>();
@@ -306,7 +305,7 @@ public class AchievementsManager : MonoBehaviour
                 }
             }
         }
-        else
+        if (loadedData == null || loadedData.Achievements == null)
         {
             Debug.Log("Load From _achBinaryContainer.Achievements");
             foreach (AchievementStorageBibaryData achievement in _achBinaryContainer.Achievements)

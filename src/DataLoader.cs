@@ -87,8 +87,8 @@ public class DataLoader : MonoBehaviour
 
         if (text != null)
         {
-            // Objects whose ToString is empty are raised as objects instead of as text.
-            if (text.ToString().Length > 0)
+            // Text assets that are not empty are raised as text; other objects are raised as objects.
+            if (text is TextAsset && text.ToString().Length > 0)
             {
                 if (string.IsNullOrEmpty(savedData) || !text.ToString().Equals(savedData))
                 {
@@ -191,6 +191,7 @@ public class DataLoader : MonoBehaviour
                     break;
             }
         }
+        www.Dispose();
     }
 
     /// <summary>

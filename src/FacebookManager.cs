@@ -124,9 +124,8 @@ public class FacebookManager : MonoBehaviour
         }
         else
         {
-            // An SDK that is already initialized is treated as logged in, and LogIn is broadcast
-            // through the setter.
-            IsLogIn = true;
+            // An SDK that is already initialized gives its login state, broadcast through the setter.
+            IsLogIn = FB.IsLoggedIn;
         }
     }
 
@@ -173,10 +172,9 @@ public class FacebookManager : MonoBehaviour
             if (FB.IsLoggedIn)
             {
                 // The profile comes first: LogIn subscribers query the scores, which are matched
-                // to the player's id. The setter already sends LogIn, so subscribers receive it twice.
+                // to the player's id. The setter sends LogIn.
                 GetProfile();
                 IsLogIn = FB.IsLoggedIn;
-                SendFBMessage(FBMessage.LogIn);
                 Debug.Log("Is logged in");
             }
             else
@@ -278,11 +276,11 @@ public class FacebookManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The game is paused while the flag is true and resumed when it is false.
+    /// The game is paused while the SDK hides it (the flag is false) and resumed when it is shown again.
     /// </summary>
     private void OnHideUnity(bool isUnityShown)
     {
-        if (isUnityShown)
+        if (!isUnityShown)
         {
             Time.timeScale = 0;
         }
@@ -293,13 +291,12 @@ public class FacebookManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Needs AppLinkURL set by the app-link callback; an empty value makes the Uri constructor
-    /// throw.
+    /// Shares the app link set by the app-link callback; before one arrives, no link is given.
     /// </summary>
     public void Share()
     {
         FB.FeedShare("",
-            new Uri(AppLinkURL), "Tittle", "Caption", "Description",
+            string.IsNullOrEmpty(AppLinkURL) ? null : new Uri(AppLinkURL), "Tittle", "Caption", "Description",
             null, "", ShareCallBack);
     }
 
@@ -399,7 +396,13 @@ public class FacebookManager : MonoBehaviour
     {
         Debug.Log("QueryScores result:" + result.RawResult);
 
-        // The response must contain a data list, or the lookup below throws.
+        // An error answer has no data list: the scores are left as they were.
+        if (!string.IsNullOrEmpty(result.Error))
+        {
+            Debug.Log("QueryScores error:" + result.Error);
+            return;
+        }
+
         FriendsData = JsonUtility.FromJson<UsersDataContainer>(result.RawResult);
 
         // Copies only the current player's score back into the social data.

@@ -150,7 +150,14 @@ public class ResultsManager : MonoBehaviour
         {
             BinaryFormatter BF = new BinaryFormatter();
             FileStream file = File.Open(Path, FileMode.Open);
-            this.LoadedData = (SaveResultsClass)BF.Deserialize(file);
+            try
+            {
+                this.LoadedData = (SaveResultsClass)BF.Deserialize(file);
+            }
+            catch (Exception)
+            {
+                // A corrupt or old file keeps the records as they are; the next save writes over it.
+            }
             file.Close();
         }
     }

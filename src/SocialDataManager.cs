@@ -10,7 +10,7 @@ public class SocialDataManager : Singleton<SocialDataManager> {
     public class UserGameDataContainer {
         public UserGameData UserDataItem;
         public UserGameDataContainer(AWSCognitoSyncManager.UserSavedData userSavedData) {
-            UserDataItem.UserData = userSavedData.UserData;
+            UserDataItem = new UserGameData(userSavedData.UserData, userSavedData.Medals, userSavedData.Collects, userSavedData.PlayedGamesAmmount);
         }
     }
     [Serializable]

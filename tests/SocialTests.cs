@@ -70,7 +70,7 @@ public class SocialTests
     {
         using var s = new GameSession();
         var o = s.Run(Start + "click AchievementsButton\nclick ButtonTopFriends\nshow FBLogInGroup\nclick FBLoginButton\nwait 2\n" +
-                      "show FBLogInGroup\nshow\nshow TFHighScoresContent/Alex/ItemBackImage\nclick InviteFriends\nclick ShareFB\nquit\n");
+                      "show FBLogInGroup\nshow\nshow TFHighScoresContent/Alex/ItemBackImage\nclick InviteFriends\nclick ShareFB\nclick CatButton\nwait 1\nquit\n");
         Assert.Contains("FBLogInGroup (active)", o);
         Assert.Contains("FBLogInGroup (inactive)", o);
         Assert.Contains("CurrencyPanel/EggsCountLable: 305", o);
@@ -80,6 +80,7 @@ public class SocialTests
         Assert.Matches(@"Alex/ItemBackImage \(\w+\).* sprite BackMe", o); // the player's row
         Assert.Contains("Facebook: invited friends", o);
         Assert.Contains("OpenURL: http://www.facebook.com/dialog/feed", o);
+        Assert.Contains("Scene: GameScene", o); // the game runs again once the login and invite dialogs close
     }
 
     [Fact]
@@ -205,6 +206,16 @@ public class SocialTests
         Assert.Contains("Syncing to CognitoSync Cloud failed", o);
         Assert.Contains("TFHighScoresContent/Maria/ProfileScores: 31", o);
         Assert.DoesNotContain("MyFriendsContent/", o);
+    }
+
+    [Fact]
+    public void Facebook_Unreachable_LoginEndsWithoutAnException()
+    {
+        using var s = new GameSession();
+        s.Env["FB_STANDIN_FILE"] = Path.Combine(s.Dir, "missing.json");
+        var o = s.Run(Start + Login + "quit\n");
+        Assert.Contains("Is logged in", o);
+        Assert.DoesNotContain("Exception", o);
     }
 
     #endregion

@@ -71,7 +71,8 @@ namespace Amazon.CognitoSync.SyncManager
             SaveLocal();
         }
 
-        // The file work is done now; OnSyncSuccess/OnSyncFailure are raised on the next frame.
+        // The push is written now (a sync started at quit still lands); as the service answers later, the pulled
+        // records land on the next frame, with OnSyncSuccess. OnSyncFailure is raised on the next frame too.
         public void SynchronizeAsync()
         {
             if (_syncing) return; // called again from a conflict handler: the running sync covers it
@@ -107,14 +108,18 @@ namespace Amazon.CognitoSync.SyncManager
                         foreach (KeyValuePair<string, Entry> r in dirty) { r.Value.SyncCount = cloud.SyncCount; r.Value.Dirty = false; }
                     }
 
-                    foreach (KeyValuePair<string, Entry> c in cloud.Records)
-                        if (!_records.TryGetValue(c.Key, out Entry l) || l.SyncCount < c.Value.SyncCount)
-                            _records[c.Key] = new Entry { Value = c.Value.Value, SyncCount = c.Value.SyncCount };
                     SaveLocal();
+                    OnNextFrame(() =>
+                    {
+                        foreach (KeyValuePair<string, Entry> c in cloud.Records)
+                            if (!_records.TryGetValue(c.Key, out Entry l) || l.SyncCount < c.Value.SyncCount)
+                                _records[c.Key] = new Entry { Value = c.Value.Value, SyncCount = c.Value.SyncCount };
+                        SaveLocal();
+                        List<Record> updated = _records.Where(r => !before.TryGetValue(r.Key, out string v) || v != r.Value.Value)
+                            .Select(r => new Record(r.Key, r.Value.Value, r.Value.SyncCount)).ToList();
+                        OnSyncSuccess?.Invoke(this, new SyncSuccessEventArgs(updated));
+                    });
                 }
-                List<Record> updated = _records.Where(r => !before.TryGetValue(r.Key, out string v) || v != r.Value.Value)
-                    .Select(r => new Record(r.Key, r.Value.Value, r.Value.SyncCount)).ToList();
-                OnNextFrame(() => OnSyncSuccess?.Invoke(this, new SyncSuccessEventArgs(updated)));
             }
             catch (Exception e)
             {

@@ -47,11 +47,20 @@ namespace Facebook.Unity
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get; private set; }
+        static HideUnityDelegate _onHideUnity;
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
         {
             IsInitialized = true;
+            _onHideUnity = onHideUnity;
             onInitComplete?.Invoke();
+        }
+
+        // As where the SDK's dialogs cover the game (a web page): the game is hidden, then shown again when the dialog closes.
+        static void Dialog()
+        {
+            _onHideUnity?.Invoke(false);
+            _onHideUnity?.Invoke(true);
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<IResult> callback = null) => LogIn(callback);
@@ -59,6 +68,7 @@ namespace Facebook.Unity
 
         static void LogIn(FacebookDelegate<IResult> callback)
         {
+            Dialog();
             IsLoggedIn = true;
             callback?.Invoke(new Result("{\"access_token\":\"stand-in\"}"));
         }
@@ -119,6 +129,7 @@ namespace Facebook.Unity
         public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "",
             string linkDescription = "", Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
         {
+            Dialog();
             Debug.Log("Facebook: shared \"" + linkName + "\" " + link);
             callback?.Invoke(new Result("{\"id\":\"100000000000001_1\"}"));
         }
@@ -127,6 +138,7 @@ namespace Facebook.Unity
             IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
             FacebookDelegate<IAppRequestResult> callback = null)
         {
+            Dialog();
             Debug.Log("Facebook: invited friends: " + message);
             callback?.Invoke(new Result("{\"request\":\"300000000000001\"}"));
         }
