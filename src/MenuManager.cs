@@ -57,9 +57,7 @@ public class MenuManager : MonoBehaviour {
         PlayerPrefs.Save();
 
         StoreManager.onNeedMoreValuteForPurchase +=StoreItemOnNeedMoreValuteForPurchase;
-        // This anonymous handler is never removed, so it stays on the static event after the menu
-        // is destroyed.
-        UICurrencyPanel.onActivateShopWindow +=  delegate () { ActivateWindow(UIWindowType.Shop, true); };
+        UICurrencyPanel.onActivateShopWindow += UICurrencyPanelOnActivateShopWindow;
 
        
         // Listeners of onInit get a 0.3 second window to subscribe before it fires.
@@ -76,6 +74,11 @@ public class MenuManager : MonoBehaviour {
     }
 
     private void StoreItemOnNeedMoreValuteForPurchase(PurchaseValuteType valute, int needCounts)
+    {
+        ActivateWindow(UIWindowType.Shop, true);
+    }
+
+    private void UICurrencyPanelOnActivateShopWindow()
     {
         ActivateWindow(UIWindowType.Shop, true);
     }
@@ -115,8 +118,9 @@ public class MenuManager : MonoBehaviour {
 
     void OnDestroy()
     {
-        // The static event would otherwise keep a reference to this destroyed menu.
+        // The static events would otherwise keep a reference to this destroyed menu.
         StoreManager.onNeedMoreValuteForPurchase -=StoreItemOnNeedMoreValuteForPurchase;
+        UICurrencyPanel.onActivateShopWindow -= UICurrencyPanelOnActivateShopWindow;
     }
 
     public enum UIWindowType

@@ -114,7 +114,7 @@ public class UIAchievementsWindow : MonoBehaviour
         }
         else if (MyFriendsContent.activeInHierarchy)
         {
-            ShowFriendsCollect();
+            ShowMyFriends();
         }
         else if (TFCollectContent.activeInHierarchy)
         {

@@ -47,7 +47,6 @@ public class UIBoosterItem : MonoBehaviour,IPointerExitHandler
 	{
 		PurchaseID = item.Id;
 		name = item.Id;
-		MainImage.sprite = item.ItemSprite;
 		BCostType = item.ItemPurchaseValute;
 
 		if (item.ItemSprite != null)
@@ -164,9 +163,9 @@ public class UIBoosterItem : MonoBehaviour,IPointerExitHandler
 
     private void UnselectItem()
     {
-        InfoPanel.GetComponent<Image>().DOFade(0, 1).OnComplete(()=> InfoPanel.gameObject.SetActive(false));
-        InfoPanel.GetComponent<Image>().DOFade(0, 1).OnComplete(() => InfoPanel.gameObject.SetActive(false));
-        InfoLable.DOFade(0, 1).OnComplete(() => InfoLable.gameObject.SetActive(false));
+        InfoPanel.GetComponent<Image>().DOFade(0, InfoShowHideDuration).OnComplete(()=> InfoPanel.gameObject.SetActive(false));
+        InfoPanel.GetComponent<Image>().DOFade(0, InfoShowHideDuration).OnComplete(() => InfoPanel.gameObject.SetActive(false));
+        InfoLable.DOFade(0, InfoShowHideDuration).OnComplete(() => InfoLable.gameObject.SetActive(false));
         SelectBorderImage.enabled = false;
     }
     #endregion

@@ -123,6 +123,9 @@ public class UIGetFabergeBonusesPanel : MonoBehaviour
 
     void GetBonuses()
     {
+        // Taps do nothing until the amount has been shown.
+        _windowState = WindowState.ShowAllStars;
+
         Color tempColor = Color.white;
         tempColor.a = 0;
         EggFull.color = tempColor;
@@ -168,10 +171,6 @@ public class UIGetFabergeBonusesPanel : MonoBehaviour
 
     IEnumerator ShowAmmountText(System.Action finishAction = null)
     {
-        if (finishAction != null)
-        {
-            finishAction();
-        }
         int bonusesAmmount = 0;
         bonusesAmmount += FabergePrize.Instance.GetRandomCount(typeFabergeEgg);
 
@@ -196,6 +195,11 @@ public class UIGetFabergeBonusesPanel : MonoBehaviour
             AmmountText.rectTransform.localScale = tempScale;
 
             yield return null;
+        }
+
+        if (finishAction != null)
+        {
+            finishAction();
         }
     }
 

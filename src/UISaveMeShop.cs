@@ -14,15 +14,19 @@ public class UISaveMeShop : MonoBehaviour
     public RectTransform ShopContent;
     public Text LabelMessege;
 
+    private string _labelTemplate;
+
     private void OnEnable()
     {
         // Pauses the game while this shop is open.
         Time.timeScale = 0;
 
-         // LabelMessege.text is used as a format template, so it must contain {0}; it is
-         // overwritten here, so a second OnEnable formats an already formatted string. Example:
-         // cost 10 with 4 fish held shows 6.
-         LabelMessege.text =string.Format(   LabelMessege.text, UISaveMeWindow.Instance.CostFishAmmount - Singleton<StoreManager>.Instance.GameValute.Find(n => n.ValuteType == PurchaseValuteType.Fish).ValuteCounts );
+         // LabelMessege.text as set in the scene is the format template ({0} is the fish still
+         // needed, e.g. cost 10 with 4 fish held shows 6); it is kept at the first open, so each
+         // open shows the current shortfall.
+         if (_labelTemplate == null)
+             _labelTemplate = LabelMessege.text;
+         LabelMessege.text =string.Format(   _labelTemplate, UISaveMeWindow.Instance.CostFishAmmount - Singleton<StoreManager>.Instance.GameValute.Find(n => n.ValuteType == PurchaseValuteType.Fish).ValuteCounts );
     }
 
     void Start ()

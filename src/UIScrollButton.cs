@@ -26,8 +26,8 @@ public class UIScrollButton : MonoBehaviour
         if (IsOpen)
             grids.ForEach(n => n.gameObject.SetActive(true));
             
-        // Started by name, so a second click while a run is active starts another coroutine
-        // alongside it.
+        // A click while a run is active stops it; the new run goes on from the current spacing.
+        StopCoroutine("MoveScroll");
         StartCoroutine("MoveScroll");
     }
 
