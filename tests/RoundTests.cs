@@ -210,9 +210,10 @@ public class RoundTests
         {
             var p = LongRound(k);
             var gifts = p.SelectMany((x, i) => All(x.S, @"^Gift bonusType: (\w+);").Select(m => (i, Type: m.Groups[1].Value))).ToList();
-            // A magnet, freeze or double-score gift while that bonus is on, and none of its kind after it in its time.
+            // A magnet, freeze or double-score gift while that bonus is on, and in its time no gift of its kind and no fail (the save-me window shows).
             var again = gifts.Where(g => g.Type != "DoubleEggs" && g.i > 0 && On(p[g.i - 1].S, g.Type) && p[^1].T > p[g.i].T + Bonus(g.Type).Time + 2 &&
-                !gifts.Any(h => h.Type == g.Type && h.i > g.i && p[h.i].T < p[g.i].T + Bonus(g.Type).Time + 2)).ToList();
+                !gifts.Any(h => h.Type == g.Type && h.i > g.i && p[h.i].T < p[g.i].T + Bonus(g.Type).Time + 2) &&
+                p.Skip(g.i).TakeWhile(x => x.T < p[g.i].T + Bonus(g.Type).Time + 2).All(x => x.S.Contains("no active button"))).ToList();
             foreach (var (i, type) in again)
             {
                 double end = p[i].T + Bonus(type).Time;
@@ -233,13 +234,16 @@ public class RoundTests
             bool chained = false;
             for (int i = 1; i < p.Count; i++)
             {
-                // The new normal egg: a flashing normal egg where a special egg was a part before, the chained bird still there.
-                var flash = M(p[i].S, @"^\w+/Egg_normal/egg-flash \(active\) position \(([-\d.]+), ([-\d.]+)");
-                if (!flash.Success || F(p[i - 1].S, "GameManager", "chainBirdActive") != "True" || F(p[i].S, "GameManager", "chainBirdActive") != "True") continue;
+                // The new normal egg: a flashing normal egg, on a perch with no flash a part before, where a special egg was
+                // and is no more; the chained bird still there.
+                const string flashes = @"^\w+/Egg_normal/egg-flash \(active\) position \(([-\d.]+), ([-\d.]+)";
+                var flash = M(p[i].S, flashes);
+                if (!flash.Success || M(p[i - 1].S, flashes).Groups[1].Value == flash.Groups[1].Value ||
+                    F(p[i - 1].S, "GameManager", "chainBirdActive") != "True" || F(p[i].S, "GameManager", "chainBirdActive") != "True") continue;
                 bool At((string Path, string X, double Y, int) e) => e.X == flash.Groups[1].Value && Math.Abs(e.Y - D(flash.Groups[2].Value)) < 0.25;
                 var was = Eggs(p[i - 1].S).Where(e => At(e) && !e.Path.EndsWith("Egg_normal")).ToList();
                 var now = Eggs(p[i].S).Where(e => At(e) && e.Path.EndsWith("Egg_normal")).ToList();
-                if (was.Count != 1 || now.Count != 1 || Eggs(p[i].S).Any(e => At(e) && e.Path == was[0].Path)) continue;
+                if (was.Count != 1 || now.Count != 1 || Eggs(p[i].S).Any(e => e.Path == was[0].Path && e.X == was[0].X)) continue;
                 Assert.Equal(was[0].Chains, now[0].Chains);
                 chained |= was[0].Chains > 0;
             }
